@@ -13,7 +13,16 @@ namespace ZXFileConverter
     {
         public static List<JupiterAceFile> LoadFile(string filePath)
         {
-            FileValidation.CheckFileExtension(filePath, ".DIC");
+            return LoadFile(filePath, ".DIC", true);
+        }
+
+        /// <summary>
+        /// Loads a .DIC file, or with dictionaryFile false a .BYT file, which holds a bytes file
+        /// in the same layout
+        /// </summary>
+        internal static List<JupiterAceFile> LoadFile(string filePath, string fileExtension, bool dictionaryFile)
+        {
+            FileValidation.CheckFileExtension(filePath, fileExtension);
             FileValidation.CheckFileExists(filePath);
             string fullFilePath = Path.GetFullPath(filePath);
 
@@ -26,23 +35,12 @@ namespace ZXFileConverter
 
                 // Index 1 is the first byte of the file's header, just after the inserted flag
                 // byte. A zero value there marks a dictionary.
-                if (headerBlockData[1] != 0)
-                {
-                    throw new ApplicationException("Not a dictionary file");
-                }
+                CheckFileType(headerBlockData, dictionaryFile);
 
                 // Data block
                 List<byte> dataBlockData = ExtractBlock(br, false);
 
-                // Save Jupiter Ace file
-                JupiterAceFile jupiterAceFile = new JupiterAceFile();
-                jupiterAceFile.Header = headerBlockData;
-                jupiterAceFile.DetermineFileDetails();
-                jupiterAceFile.Data = dataBlockData;
-                jupiterAceFile.EmbeddedFileNameBytes = ExtractFileName(headerBlockData);
-                jupiterAceFile.PCFileName = fullFilePath;
-
-                jupiterAceFiles.Add(jupiterAceFile);
+                jupiterAceFiles.Add(CreateFile(headerBlockData, dataBlockData, fullFilePath));
                 
                 // Any bytes after the second block reject the whole file.
                 if (br.BaseStream.Position != br.BaseStream.Length)
@@ -53,13 +51,38 @@ namespace ZXFileConverter
             return jupiterAceFiles;
         }
 
+        /// <summary>
+        /// Creates the Jupiter Ace file of a header and a data block
+        /// </summary>
+        internal static JupiterAceFile CreateFile(List<byte> headerBlockData, List<byte> dataBlockData, string fullFilePath)
+        {
+            JupiterAceFile jupiterAceFile = new JupiterAceFile();
+            jupiterAceFile.Header = headerBlockData;
+            jupiterAceFile.DetermineFileDetails();
+            jupiterAceFile.Data = dataBlockData;
+            jupiterAceFile.EmbeddedFileNameBytes = ExtractFileName(headerBlockData);
+            jupiterAceFile.PCFileName = fullFilePath;
+            return jupiterAceFile;
+        }
+
+        /// <summary>
+        /// Refuses a header whose type is not the one the file holds
+        /// </summary>
+        internal static void CheckFileType(List<byte> headerBlockData, bool dictionaryFile)
+        {
+            if ((headerBlockData[1] == JupiterAceFile.DICTIONARY_FILE) != dictionaryFile)
+            {
+                throw new ApplicationException(dictionaryFile ? "Not a dictionary file" : "Not a bytes file");
+            }
+        }
+
         private static List<byte> ExtractFileName(List<byte> blockData)
         {
             // Because of the leading flag byte, bytes 2 to 11 are the header's bytes 1 to 10.
             return blockData.GetRange(2, 10);
         }
 
-        private static List<byte> ExtractBlock(BinaryReader br, bool headerBlock)
+        internal static List<byte> ExtractBlock(BinaryReader br, bool headerBlock)
         {
             List<byte> blockData = null;
 
@@ -118,8 +141,16 @@ namespace ZXFileConverter
 
         public static void SaveFile(string filePath, ZXFile jupiterAceFile)
         {
+            SaveFile(filePath, jupiterAceFile, ".DIC", true);
+        }
+
+        /// <summary>
+        /// Saves a .DIC file, or with dictionaryFile false a .BYT file
+        /// </summary>
+        internal static void SaveFile(string filePath, ZXFile jupiterAceFile, string fileExtension, bool dictionaryFile)
+        {
             // Validation
-            FileValidation.CheckFileExtension(filePath, ".DIC");
+            FileValidation.CheckFileExtension(filePath, fileExtension);
 
             if (jupiterAceFile == null)
             {
@@ -130,33 +161,38 @@ namespace ZXFileConverter
             // and copying starts at offset 1, so the flag is dropped from the output. For example,
             // a 27-byte Header writes a length of 26 followed by 26 bytes. Empty lists would
             // underflow this ushort length.
-            if (jupiterAceFile.Header[1] != 0)
-            {
-                throw new ApplicationException("Not a dictionary file");
-            }
+            CheckFileType(jupiterAceFile.Header, dictionaryFile);
 
             //Output
             using (FileStream inFile = new FileStream(filePath, FileMode.Create))
             {
                 using (BinaryWriter br = new BinaryWriter(inFile))
                 {
-                    // Header block
-                    ushort blockLength = (ushort)(jupiterAceFile.Header.Count - 1);
-                    br.Write(blockLength);
-                    byte[] headerBytes = jupiterAceFile.Header.ToArray();
-                    byte[] headerBytesWithoutIndicator = new byte[(int)blockLength];
-                    Array.Copy(headerBytes, 1, headerBytesWithoutIndicator, 0, blockLength);
-                    br.Write(headerBytesWithoutIndicator);
-
-                    // Data block
-                    blockLength = (ushort)(jupiterAceFile.Data.Count - 1);
-                    br.Write(blockLength);
-                    byte[] dataBytes = jupiterAceFile.Data.ToArray();
-                    byte[] dataBytesWithoutIndicator = new byte[(int)blockLength];
-                    Array.Copy(dataBytes, 1, dataBytesWithoutIndicator, 0, (int)blockLength);
-                    br.Write(dataBytesWithoutIndicator);
+                    OutputBlocks(br, jupiterAceFile);
                 }
             }
+        }
+
+        /// <summary>
+        /// Writes the header and data blocks of a file without their flag bytes
+        /// </summary>
+        internal static void OutputBlocks(BinaryWriter br, ZXFile jupiterAceFile)
+        {
+            // Header block
+            ushort blockLength = (ushort)(jupiterAceFile.Header.Count - 1);
+            br.Write(blockLength);
+            byte[] headerBytes = jupiterAceFile.Header.ToArray();
+            byte[] headerBytesWithoutIndicator = new byte[(int)blockLength];
+            Array.Copy(headerBytes, 1, headerBytesWithoutIndicator, 0, blockLength);
+            br.Write(headerBytesWithoutIndicator);
+
+            // Data block
+            blockLength = (ushort)(jupiterAceFile.Data.Count - 1);
+            br.Write(blockLength);
+            byte[] dataBytes = jupiterAceFile.Data.ToArray();
+            byte[] dataBytesWithoutIndicator = new byte[(int)blockLength];
+            Array.Copy(dataBytes, 1, dataBytesWithoutIndicator, 0, (int)blockLength);
+            br.Write(dataBytesWithoutIndicator);
         }
     }
 }

@@ -50,7 +50,7 @@ namespace ZXFileConverter
                 // field.
                 int len = Math.Min(10, value.Length);
                 EmbeddedFileNameBytes = JupiterAceInfo.ToJupiterAceBytes(value.Substring(0, len));
-                UpdateFileName();
+                UpdateFileName(this);
             }
         }
 
@@ -61,42 +61,44 @@ namespace ZXFileConverter
             {
                 int len = Math.Min(10, value.Length);
                 EmbeddedFileNameBytes = JupiterAceInfo.ToJupiterAceBytes(value.Substring(0, len));
-                UpdateFileName();
+                UpdateFileName(this);
             }
         }
 
         /// <summary>
-        /// Updates the header block with the file name bytes
+        /// Updates the header block with the file name bytes; a ZX Spectrum header, whose name
+        /// and checksum lie at the same places, too
         /// </summary>
-        private void UpdateFileName()
+        internal static void UpdateFileName(ZXFile zxFile)
         {
+            List<byte> header = zxFile.Header;
             int byteno = 0;
             // Transfer the bytes we have first to the header
-            for (; byteno < EmbeddedFileNameBytes.Count; byteno++)
+            for (; byteno < zxFile.EmbeddedFileNameBytes.Count; byteno++)
             {
-                Header[byteno + 2] = EmbeddedFileNameBytes[byteno];
+                header[byteno + 2] = zxFile.EmbeddedFileNameBytes[byteno];
             }
             // Pad any remaining spaces in the file name with spaces
             for (; byteno < 10; byteno++)
             {
                 // Short names are padded with spaces to fill all 10 name bytes.
-                Header[byteno + 2] = (byte)' ';
+                header[byteno + 2] = (byte)' ';
             }
             // Recalculate the checksum
-            Header[Header.Count - 1] = CalculateHeaderBlockChecksum();
+            header[header.Count - 1] = CalculateHeaderBlockChecksum(header);
         }
         /// <summary>
         /// Calculates the checksum for the header block of a Jupiter Ace 
         /// JUP file
         /// </summary>
         /// <returns>The checksum for the header block</returns>
-        private byte CalculateHeaderBlockChecksum()
+        private static byte CalculateHeaderBlockChecksum(List<byte> header)
         {
             byte chksum = 0;
-            // This XOR includes byte 0, while the loader's check starts from index 1.
-            for (int bnum = 0; bnum < Header.Count - 1; bnum++)
+            // Byte 0 is the flag byte, which the checksum leaves out
+            for (int bnum = 1; bnum < header.Count - 1; bnum++)
             {
-                chksum = (byte)(chksum ^ Header[bnum]);
+                chksum = (byte)(chksum ^ header[bnum]);
             }
             return chksum;
 

@@ -151,6 +151,11 @@ namespace ZXFileConverter
             {
                 throw new ApplicationException("No Jupiter Ace files available");
             }
+            // Remove existing file
+            if (File.Exists(filePath))
+            {
+                File.Delete(filePath);
+            }
             foreach (ZXFile jupiterAceFile in jupiterAceFiles)
             {
                 OutputBlock(filePath, jupiterAceFile);
@@ -163,7 +168,7 @@ namespace ZXFileConverter
         /// <param name="jupiterAceFile">The ZXFile to output as a block</param>
         private static void OutputBlock(string filePath, ZXFile jupiterAceFile)
         {
-            // Each block is appended, so an existing file at this path is extended, not replaced.
+            // Each block is appended to the file SaveFile has emptied.
             using (FileStream fsOutput = new FileStream(filePath, FileMode.Append))
             {
                 using (BinaryWriter bw = new BinaryWriter(fsOutput))

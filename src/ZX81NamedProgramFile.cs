@@ -34,7 +34,7 @@ namespace ZXFileConverter
             return zx81File;
         }
 
-        private static List<byte> ExtractProgram(BinaryReader br)
+        internal static List<byte> ExtractProgram(BinaryReader br)
         {
             long remaining = br.BaseStream.Length - br.BaseStream.Position;
             if (remaining > 49143)
@@ -77,7 +77,7 @@ namespace ZXFileConverter
             return programBytes;
         }
 
-        private static List<byte> ExtractFileName(BinaryReader br)
+        internal static List<byte> ExtractFileName(BinaryReader br)
         {
             bool eof = false;
             List<byte> fileName = new List<byte>();

@@ -16,14 +16,12 @@ namespace ZXFileConverter
         private List<ZXFile> zxFiles_;
         private bool warnIfSurplusBytes_;
         /// <summary>
-        /// Lists the extensions offered for the current computer. They do not match the loader
-        /// switches exactly: ".T81" loads for ZX80 and ZX81 but is not listed, and ".DIC" and
-        /// ".BYT" load for the Jupiter Ace but are not listed.
+        /// Lists the extensions offered for the current computer, those its loader switches take.
         /// </summary>
-        private readonly string[] zx80FileExtensions_ = { "O", "80", "TZX" };
-        private readonly string[] zx81FileExtensions_ = { "P", "81", "P81", "TZX" };
+        private readonly string[] zx80FileExtensions_ = { "O", "80", "T81", "TZX" };
+        private readonly string[] zx81FileExtensions_ = { "P", "81", "P81", "T81", "TZX" };
         private readonly string[] zxSpectrumFileExtensions_ = { "TAP", "TZX" };
-        private readonly string[] jupiterAceFileExtensions_ = { "TAP", "JUP" };
+        private readonly string[] jupiterAceFileExtensions_ = { "TAP", "JUP", "DIC", "BYT" };
         /// <summary>
         /// These per-computer dictionaries are never read or written in this class.
         /// </summary>
@@ -117,8 +115,8 @@ namespace ZXFileConverter
         }
 
         /// <summary>
-        /// Paths are upper-cased before loading so that the extension switches, which use
-        /// upper-case literals, match regardless of how the user typed the name. The UI is sent
+        /// Paths are passed on unchanged, as file names are case-sensitive on some systems; the
+        /// extension switches upper-case only the extension. The UI is sent
         /// only the newly loaded files, so it stays in step with zxFiles_ by appending.
         /// </summary>
         public void LoadFiles(string[] filePaths)
@@ -126,7 +124,7 @@ namespace ZXFileConverter
             List<ZXFile> loadedFiles = new List<ZXFile>();
             foreach (string filePath in filePaths)
             {
-                loadedFiles.AddRange(LoadFile(filePath.ToUpper()));
+                loadedFiles.AddRange(LoadFile(filePath));
             }
             zxFiles_.AddRange(loadedFiles);
 
@@ -200,7 +198,7 @@ namespace ZXFileConverter
 
         private List<ZXFile> LoadZX80File(string filePath)
         {
-            string ext = Path.GetExtension(filePath);
+            string ext = Path.GetExtension(filePath).ToUpper();
             List<ZX80File> zx80Files = new List<ZX80File>();
 
             switch (ext)
@@ -239,7 +237,7 @@ namespace ZXFileConverter
 
         private List<ZXFile> LoadZX81File(string filePath)
         {
-            string ext = Path.GetExtension(filePath);
+            string ext = Path.GetExtension(filePath).ToUpper();
             List<ZX81File> zx81Files = new List<ZX81File>();
 
             ZX81File zx81File = null;
@@ -286,7 +284,7 @@ namespace ZXFileConverter
 
         private List<ZXFile> LoadZXSpectrumFile(string filePath)
         {
-            string ext = Path.GetExtension(filePath);
+            string ext = Path.GetExtension(filePath).ToUpper();
             List<ZXSpectrumFile> zxSpectrumFiles = new List<ZXSpectrumFile>();
 
             switch (ext)
@@ -313,7 +311,7 @@ namespace ZXFileConverter
 
         private List<ZXFile> LoadJupiterAceFile(string filePath)
         {
-            string ext = Path.GetExtension(filePath);
+            string ext = Path.GetExtension(filePath).ToUpper();
             List<JupiterAceFile> jupiterAceFiles = new List<JupiterAceFile>();
 
             switch (ext)
@@ -352,8 +350,7 @@ namespace ZXFileConverter
         /// </summary>
         public void SaveZX80Files(string filePath, List<ZXFile> zxFiles)
         {
-            // The extension is upper-cased here because save paths, unlike load paths, arrive
-            // unchanged from the caller.
+            // The extension is upper-cased here, as in the load switches.
             string ext = Path.GetExtension(filePath).ToUpper();
             switch (ext)
             {

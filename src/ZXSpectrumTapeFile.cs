@@ -17,37 +17,44 @@ namespace ZXFileConverter
             FileValidation.CheckFileExists(filePath);
             string fullFilePath = Path.GetFullPath(filePath);
 
-            List<ZXSpectrumFile> zxSpectrumFiles = null;
             using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
             {
-                zxSpectrumFiles = new List<ZXSpectrumFile>();
-                // Because this is a do-while loop, an empty file still attempts one pair of
-                // blocks, which fails in ExtractBlock. A header block that is not followed by a
-                // data block also fails there.
-                do
-                {
-                    // Header block
-                    List<byte> headerBlockData = ExtractBlock(br);
-                    // The 19 bytes counted here include the trailing checksum byte.
-                    if (headerBlockData.Count != 19)
-                    {
-                        throw new ApplicationException("Incorrect header block length");
-                    }
-
-                    // Data block
-                    List<byte> dataBlockData = ExtractBlock(br);
-
-                    // Save ZX Spectrum file
-                    ZXSpectrumFile zxSpectrumFile = new ZXSpectrumFile();
-                    zxSpectrumFile.Header = headerBlockData;
-                    zxSpectrumFile.DetermineFileDetails();
-                    zxSpectrumFile.Data = dataBlockData;
-                    zxSpectrumFile.EmbeddedFileNameBytes = ExtractFileName(headerBlockData);
-                    zxSpectrumFile.PCFileName = fullFilePath;
-
-                    zxSpectrumFiles.Add(zxSpectrumFile);
-                } while (br.BaseStream.Position < br.BaseStream.Length);
+                return ReadFiles(br, fullFilePath);
             }
+        }
+
+        /// <summary>
+        /// Reads the header and data block pairs of a .TAP file, or of the blocks of a .TZX file
+        /// </summary>
+        internal static List<ZXSpectrumFile> ReadFiles(BinaryReader br, string fullFilePath)
+        {
+            List<ZXSpectrumFile> zxSpectrumFiles = new List<ZXSpectrumFile>();
+            // Because this is a do-while loop, an empty file still attempts one pair of
+            // blocks, which fails in ExtractBlock. A header block that is not followed by a
+            // data block also fails there.
+            do
+            {
+                // Header block
+                List<byte> headerBlockData = ExtractBlock(br);
+                // The 19 bytes counted here include the trailing checksum byte.
+                if (headerBlockData.Count != 19)
+                {
+                    throw new ApplicationException("Incorrect header block length");
+                }
+
+                // Data block
+                List<byte> dataBlockData = ExtractBlock(br);
+
+                // Save ZX Spectrum file
+                ZXSpectrumFile zxSpectrumFile = new ZXSpectrumFile();
+                zxSpectrumFile.Header = headerBlockData;
+                zxSpectrumFile.DetermineFileDetails();
+                zxSpectrumFile.Data = dataBlockData;
+                zxSpectrumFile.EmbeddedFileNameBytes = ExtractFileName(headerBlockData);
+                zxSpectrumFile.PCFileName = fullFilePath;
+
+                zxSpectrumFiles.Add(zxSpectrumFile);
+            } while (br.BaseStream.Position < br.BaseStream.Length);
 
             return zxSpectrumFiles;
         }
