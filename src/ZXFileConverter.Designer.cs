@@ -126,12 +126,12 @@ namespace ZXFileConverter
             // columnHeaderType
             // 
             this.columnHeaderType.Text = "Type";
-            this.columnHeaderType.Width = 200;
+            this.columnHeaderType.Width = 220;
             // 
             // columnHeaderPCFile
             // 
             this.columnHeaderPCFile.Text = "PC File";
-            this.columnHeaderPCFile.Width = 216;
+            this.columnHeaderPCFile.Width = 196;
             // 
             // buttonLoad
             // 
