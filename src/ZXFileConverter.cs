@@ -104,7 +104,15 @@ namespace ZXFileConverter
             openFileDialog.Filter = FileFilter() + "|All files (*.*)|*.*";
             if (openFileDialog.ShowDialog(this) == DialogResult.OK)
             {
-                model_.LoadFiles(openFileDialog.FileNames);
+                try
+                {
+                    model_.LoadFiles(openFileDialog.FileNames);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(this, "Could not load the files: " + ex.Message,
+                                    Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             }
         }
 
@@ -225,7 +233,7 @@ namespace ZXFileConverter
                         break;
                 }
             }
-            catch (ApplicationException ex)
+            catch (Exception ex)
             {
                 MessageBox.Show(this, "Could not save " + filePath + ": " + ex.Message,
                                 Text, MessageBoxButtons.OK, MessageBoxIcon.Error);

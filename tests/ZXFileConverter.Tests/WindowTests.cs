@@ -21,12 +21,14 @@ namespace ZXFileConverter.Tests
 
         public WindowTests()
         {
-            // A broken job shows a message box, which would block: close it and fail the test
+            // A broken job shows a message box, which would block: close it and fail the test, unless
+            // the test expects it. Mono's message box holds its text in UIAMessage
             messageBoxCloser.Tick += (sender, e) =>
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().Where(form => form != window).ToList())
                 {
-                    messages.Add(string.Join(" ", form.Controls.Cast<Control>().Select(control => control.Text)));
+                    PropertyInfo text = form.GetType().GetProperty("UIAMessage", BindingFlags.NonPublic | BindingFlags.Instance);
+                    messages.Add((string)text.GetValue(form));
                     form.Close();
                 }
             };
@@ -174,6 +176,20 @@ namespace ZXFileConverter.Tests
 
             window.SaveFiles(files.PathOf("renamed.dic"));
             Assert.Equal("renamed", Assert.Single(LoadBack("renamed.dic")).EmbeddedFileNameAsAscii);
+        }
+
+        [Fact]
+        public void ASaveWithNothingInTheListShowsWhyAndTheWindowGoesOn()
+        {
+            string path = files.PathOf("none.o");
+            window.SaveFiles(path);
+            Assert.StartsWith("Could not save " + path + ": ", Assert.Single(messages));
+            messages.Clear();
+
+            byte[] image = TestFiles.ZX80Program(45, 1);
+            Load(files.Write("game.o", image));
+            window.SaveFiles(files.PathOf("saved.o"));
+            Assert.Equal(image, Assert.Single(LoadBack("saved.o")).Data);
         }
 
         [Fact]
