@@ -27,7 +27,7 @@ namespace ZXFileConverter
             string fullFilePath = Path.GetFullPath(filePath);
 
             List<JupiterAceFile> jupiterAceFiles = null;
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 jupiterAceFiles = new List<JupiterAceFile>();
                 // Header block
@@ -93,6 +93,10 @@ namespace ZXFileConverter
             {
                 blockLength = BinaryReaderHelper.ReadWord(br);
                 blockBytes = br.ReadBytes(blockLength);
+                if (blockLength == 0 || blockBytes.Length < blockLength)
+                {
+                    throw new ApplicationException("Data block is corrupt");
+                }
             }
             catch
             {

@@ -19,24 +19,29 @@ namespace ZXFileConverter
         /// <summary>
         /// The Jupiter Ace font does not need a storage location in the data file.  It can be
         /// internally generated as it is always fixed for the Jupiter Ace.  This function
-        /// loads it at a cost of some performance when called.
+        /// loads it at a cost of some performance when first called.
         /// </summary>
         public override Font FileNameFont
         {
             get
             {
+                // The font is added once; its memory stays with the collection, which every
+                // Jupiter Ace file shares.
+                if (fonts.Families.Length > 0)
+                {
+                    return new Font(fonts.Families[0], 6);
+                }
                 byte[] fontdata = Properties.Resources.JupiterAceFont;
                 IntPtr fontmem = Marshal.AllocCoTaskMem(fontdata.Length);
                 Marshal.Copy(fontdata, 0, fontmem, fontdata.Length);
                 uint dummy = 0;
                 fonts.AddMemoryFont(fontmem, Properties.Resources.JupiterAceFont.Length);
                 AddFontMemResourceEx(fontmem, (uint)Properties.Resources.JupiterAceFont.Length, IntPtr.Zero, ref dummy);
-                Marshal.FreeCoTaskMem(fontmem);
                 return new Font(fonts.Families[0], 6);
             }
         }
 
-        PrivateFontCollection fonts = new PrivateFontCollection();
+        static PrivateFontCollection fonts = new PrivateFontCollection();
 
         public override string EmbeddedFileName
         {

@@ -22,7 +22,7 @@ namespace ZXFileConverter
 
             string pcFilePath = Path.GetFullPath(filePath);
             List<JupiterAceFile> jupiterAceFiles = null;
-            using (FileStream fsInput = File.Open(filePath, FileMode.Open))
+            using (FileStream fsInput = File.Open(filePath, FileMode.Open, FileAccess.Read))
             {
                 using (BinaryReader br = new BinaryReader(fsInput))
                 {
@@ -93,10 +93,13 @@ namespace ZXFileConverter
             try
             {
                 blockLength = BinaryReaderHelper.ReadWord(br);
-                // ReadBytes may return fewer than blockLength bytes at end of file. The checksum
-                // index below then throws IndexOutOfRange rather than an ApplicationException, and
-                // so does a length of zero.
+                // ReadBytes may return fewer than blockLength bytes at end of file, so a short or
+                // empty block is caught by its count.
                 bbytes = br.ReadBytes(blockLength);
+                if (blockLength == 0 || bbytes.Length < blockLength)
+                {
+                    throw new ApplicationException("Data block is corrupt");
+                }
             }
             catch
             {

@@ -17,7 +17,7 @@ namespace ZXFileConverter
             string fullFilePath = Path.GetFullPath(filePath);
 
             List<JupiterAceFile> jupiterAceFiles = new List<JupiterAceFile>();
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 do
                 {

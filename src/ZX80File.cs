@@ -19,21 +19,25 @@ namespace ZXFileConverter
         /// <summary>
         /// The ZX80 font does not need a storage location in the data file.  It can be
         /// internally generated as it is always fixed for the ZX80.  This function
-        /// loads it at a cost of some performance when called.
+        /// loads it at a cost of some performance when first called.
         /// </summary>
         public override Font FileNameFont
         {
             get
             {
-                // Each read copies the font into unmanaged memory and adds it to both the private
-                // collection and GDI, then frees the buffer. Repeated reads add the font again.
+                // The first read copies the font into unmanaged memory and adds it to both the
+                // private collection and GDI; the memory stays with the collection, which every
+                // ZX80 file shares.
+                if (fonts.Families.Length > 0)
+                {
+                    return new Font(fonts.Families[0], 6);
+                }
                 byte[] fontdata = Properties.Resources.ZX80Font;
                 IntPtr fontmem = Marshal.AllocCoTaskMem(fontdata.Length);
                 Marshal.Copy(fontdata, 0, fontmem, fontdata.Length);
                 uint dummy = 0;
                 fonts.AddMemoryFont(fontmem, Properties.Resources.ZX80Font.Length);
                 AddFontMemResourceEx(fontmem, (uint)Properties.Resources.ZX80Font.Length, IntPtr.Zero, ref dummy);
-                Marshal.FreeCoTaskMem(fontmem);
                 return new Font(fonts.Families[0], 6);
             }
         }
@@ -42,7 +46,7 @@ namespace ZXFileConverter
         /// Families[0] is the first font added to this collection, so only one font family is
         /// expected.
         /// </summary>
-        PrivateFontCollection fonts = new PrivateFontCollection(); 
+        static PrivateFontCollection fonts = new PrivateFontCollection(); 
                         
         /// <summary>
         /// Gets the npw error number for the ZX80 program

@@ -16,7 +16,7 @@ namespace ZXFileConverter
             FileValidation.CheckFileExists(filePath);
 
             ZX80File zx80File = null;
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 // ExtractProgram reads the system bytes and program first, so the surplus count
                 // below is whatever follows the program.
@@ -50,9 +50,12 @@ namespace ZXFileConverter
             try
             {
                 // BinaryReader.ReadBytes returns fewer bytes at end of stream rather than
-                // throwing, so a short file shows up as an index error when bytes 10 and 11 are
-                // read below.
+                // throwing, so a short file is caught by its count.
                 systemBytes = br.ReadBytes(12);
+                if (systemBytes.Length < 12)
+                {
+                    throw new ApplicationException("Program file is too short");
+                }
                 programBytes.AddRange(systemBytes);
             }
             catch
@@ -70,6 +73,10 @@ namespace ZXFileConverter
             try
             {
                 byte[] program = br.ReadBytes(programSize);
+                if (program.Length < programSize)
+                {
+                    throw new ApplicationException("Program file is corrupt");
+                }
                 programBytes.AddRange(program);
             }
             catch

@@ -21,19 +21,19 @@ namespace ZXFileConverter
             List<ZX80File> zx80Files = null;
             // The loop runs while data remains after the signature. Silence records return null
             // and are skipped, so the result may be empty.
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 ValidateHeaderBlock(br);
 
                 zx80Files = new List<ZX80File>();
-                do
+                while (br.BaseStream.Position < br.BaseStream.Length)
                 {
                     ZX80File zx80File = ReadBlock(br, filePath);
                     if (zx80File != null)
                     {
                         zx80Files.Add(zx80File);
                     }
-                } while (br.BaseStream.Position < br.BaseStream.Length);
+                }
             }
 
             return zx80Files;

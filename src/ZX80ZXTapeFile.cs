@@ -17,7 +17,7 @@ namespace ZXFileConverter
             FileValidation.CheckFileExists(filePath);
 
             List<ZX80File> zx80Files = new List<ZX80File>();
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 ValidateHeader(br);
                 while (NextBlock(br, GENERALIZED_DATA_BLOCK))

@@ -15,7 +15,7 @@ namespace ZXFileConverter
             FileValidation.CheckFileExtension(filePath, ".P81");
             FileValidation.CheckFileExists(filePath);
             ZX81File zx81File = null;
-            using (FileStream fsInput = File.Open(filePath, FileMode.Open))
+            using (FileStream fsInput = File.Open(filePath, FileMode.Open, FileAccess.Read))
             {
                 using (BinaryReader br = new BinaryReader(fsInput))
                 {
@@ -51,6 +51,10 @@ namespace ZXFileConverter
                 // These 13 system bytes start the program image. Bytes 11 and 12 give E_LINE,
                 // which sets how much more to read.
                 systemBytes = br.ReadBytes(13);
+                if (systemBytes.Length < 13)
+                {
+                    throw new ApplicationException("Program file is too short");
+                }
                 programBytes.AddRange(systemBytes);
             }
             catch
@@ -67,6 +71,10 @@ namespace ZXFileConverter
             try
             {
                 byte[] program = br.ReadBytes(programSize);
+                if (program.Length < programSize)
+                {
+                    throw new ApplicationException("Program file is corrupt");
+                }
                 programBytes.AddRange(program);
             }
             catch

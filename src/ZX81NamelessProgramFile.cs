@@ -16,7 +16,7 @@ namespace ZXFileConverter
             FileValidation.CheckFileExists(filePath);
 
             ZX81File zx81File = null;
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 // The image is read as the one after the name in a .P81 file
                 List<byte> programBytes = ZX81NamedProgramFile.ExtractProgram(br);

@@ -19,13 +19,13 @@ namespace ZXFileConverter
             // The result of GetFullPath is not used here; it only throws on an invalid path.
             Path.GetFullPath(filePath);
             List<ZX81File> zx81Files = null;
-            using (FileStream fsInput = File.Open(filePath, FileMode.Open))
+            using (FileStream fsInput = File.Open(filePath, FileMode.Open, FileAccess.Read))
             {
                 using (BinaryReader br = new BinaryReader(fsInput))
                 {
                     ValidateHeaderBlock(br);
                     zx81Files = new List<ZX81File>();
-                    do
+                    while (br.BaseStream.Position < br.BaseStream.Length)
                     {
                         // ReadBlock returns null for silence blocks, which are skipped.
                         ZX81File zxfile = ReadBlock(br, filePath);
@@ -33,7 +33,7 @@ namespace ZXFileConverter
                         {
                             zx81Files.Add(zxfile);
                         }
-                    } while (br.BaseStream.Position < br.BaseStream.Length);
+                    }
                 }
             }
             return zx81Files;

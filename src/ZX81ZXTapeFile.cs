@@ -17,7 +17,7 @@ namespace ZXFileConverter
             FileValidation.CheckFileExists(filePath);
 
             List<ZX81File> zx81Files = new List<ZX81File>();
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 ZX80ZXTapeFile.ValidateHeader(br);
                 while (ZX80ZXTapeFile.NextBlock(br, ZX80ZXTapeFile.GENERALIZED_DATA_BLOCK))

@@ -17,7 +17,7 @@ namespace ZXFileConverter
             FileValidation.CheckFileExists(filePath);
             string fullFilePath = Path.GetFullPath(filePath);
 
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 return ReadFiles(br, fullFilePath);
             }
@@ -76,9 +76,12 @@ namespace ZXFileConverter
             {
                 blockLength = BinaryReaderHelper.ReadWord(br);
                 // ReadBytes returns fewer bytes than requested at end of stream, and that does not
-                // throw. A short block is therefore caught only by a checksum mismatch, or by the
-                // index check that follows.
+                // throw, so a short or empty block is caught by its count.
                 blockBytes = br.ReadBytes(blockLength);
+                if (blockLength == 0 || blockBytes.Length < blockLength)
+                {
+                    throw new ApplicationException("Data block is corrupt");
+                }
             }
             catch
             {
@@ -87,8 +90,6 @@ namespace ZXFileConverter
 
             // Check checksum
             byte calcChecksum = CalculateChecksum(blockBytes);
-            // A zero length word makes this index -1, which throws IndexOutOfRangeException rather
-            // than ApplicationException.
             byte orgChecksum = blockBytes[blockLength - 1];
             if (calcChecksum != orgChecksum)
             {

@@ -18,7 +18,7 @@ namespace ZXFileConverter
 
             // The .TAP blocks are gathered and read as ZXSpectrumTapeFile reads a .TAP file
             MemoryStream tapeBlocks = new MemoryStream();
-            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open)))
+            using (BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read)))
             {
                 ZX80ZXTapeFile.ValidateHeader(br);
                 while (ZX80ZXTapeFile.NextBlock(br, ZX80ZXTapeFile.STANDARD_SPEED_DATA_BLOCK))

@@ -97,7 +97,7 @@ namespace ZXFileConverter.Tests
             JupiterAceJUPFile.SaveFile(files.PathOf("old.jup"), words.Concat(words).ToList());
 
             JupiterAceJUPFile.SaveFile(files.PathOf("old.jup"), words);
-            Assert.Single(JupiterAceJUPFile.LoadFile(files.PathOf("old.jup")));
+            Assert.Single(JupiterAceJUPFile.LoadFile(files.ReadOnly(files.PathOf("old.jup"))));
         }
 
         [Fact]

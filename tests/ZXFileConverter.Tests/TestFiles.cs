@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 
@@ -29,8 +30,39 @@ namespace ZXFileConverter.Tests
             return Path.Combine(Folder, name);
         }
 
+        /// <summary>
+        /// Makes a file read-only, to root too through chattr +i, which Dispose takes off
+        /// </summary>
+        public string ReadOnly(string path)
+        {
+            File.SetAttributes(path, FileAttributes.ReadOnly);
+            Chattr("+i", path);
+            readOnlyPaths.Add(path);
+            return path;
+        }
+
+        private readonly List<string> readOnlyPaths = new List<string>();
+
+        private static void Chattr(string flag, string path)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("chattr", flag + " \"" + path + "\"") { UseShellExecute = false, RedirectStandardError = true };
+            using (Process chattr = Process.Start(start))
+            {
+                chattr.WaitForExit();
+            }
+        }
+
+        /// <summary>
+        /// libgdiplus keeps each font added from memory in a temporary file
+        /// </summary>
+        public static int FontFiles()
+        {
+            return Directory.GetFiles(Path.GetTempPath(), "ff*").Length;
+        }
+
         public void Dispose()
         {
+            readOnlyPaths.ForEach(path => Chattr("-i", path));
             Directory.Delete(Folder, true);
         }
 

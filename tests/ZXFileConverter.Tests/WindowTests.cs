@@ -98,6 +98,11 @@ namespace ZXFileConverter.Tests
             Assert.Equal("PROGRAM (SIZE=45, VARS=16428)", row.SubItems[1].Text);
             Assert.Equal(path, row.SubItems[2].Text);
             Assert.Equal(6, row.Font.Size);
+
+            // The ZX80 font is added once, not again for each file
+            int fontFiles = TestFiles.FontFiles();
+            Load(path);
+            Assert.Equal(fontFiles, TestFiles.FontFiles());
         }
 
         [Fact]
@@ -136,7 +141,7 @@ namespace ZXFileConverter.Tests
             window.radioButtonZXSpectrum.PerformClick();
             byte[] tape = TestFiles.ZXSpectrumTape(0, "loader", new byte[] { 1, 2, 3 })
                 .Concat(TestFiles.ZXSpectrumTape(3, "screen", new byte[] { 4, 5 })).ToArray();
-            Load(files.Write("two.tap", tape));
+            Load(files.ReadOnly(files.Write("two.tap", tape)));
             List<ZXFile> original = Rows();
 
             window.SaveFiles(files.PathOf("two.tzx"));
@@ -155,9 +160,11 @@ namespace ZXFileConverter.Tests
                  files.Write("screen.byt", TestFiles.JupiterAceTape(32, "screen", new byte[] { 4, 5 })));
             Assert.Equal(new[] { "words", "screen" }, Rows().Select(file => file.EmbeddedFileName.Trim()));
             List<ZXFile> original = Rows();
+            int fontFiles = TestFiles.FontFiles();
 
             window.SaveFiles(files.PathOf("both.tap"));
             List<ZXFile> loaded = LoadBack("both.tap");
+            Assert.Equal(fontFiles, TestFiles.FontFiles());
             Assert.Equal(original.Select(file => file.Header), loaded.Select(file => file.Header));
             Assert.Equal(original.Select(file => file.Data), loaded.Select(file => file.Data));
         }
