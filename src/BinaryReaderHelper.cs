@@ -23,6 +23,20 @@ namespace ZXFileConverter
         }
 
         /// <summary>
+        /// Reads count bytes. BinaryReader.ReadBytes returns fewer at end of stream; this throws
+        /// EndOfStreamException, as ReadByte does, so a truncated block or program fails here.
+        /// </summary>
+        public static byte[] ReadBytes(BinaryReader br, int count)
+        {
+            byte[] bytes = br.ReadBytes(count);
+            if (bytes.Length < count)
+            {
+                throw new EndOfStreamException();
+            }
+            return bytes;
+        }
+
+        /// <summary>
         /// Reads a word from the buffer, taking into account little-endianness
         /// </summary>
         public static ushort ReadWord(BinaryReader br)

@@ -92,8 +92,8 @@ namespace ZXFileConverter
             try
             {
                 blockLength = BinaryReaderHelper.ReadWord(br);
-                blockBytes = br.ReadBytes(blockLength);
-                if (blockLength == 0 || blockBytes.Length < blockLength)
+                blockBytes = BinaryReaderHelper.ReadBytes(br, blockLength);
+                if (blockLength == 0)
                 {
                     throw new ApplicationException("Data block is corrupt");
                 }

@@ -93,10 +93,9 @@ namespace ZXFileConverter
             try
             {
                 blockLength = BinaryReaderHelper.ReadWord(br);
-                // ReadBytes may return fewer than blockLength bytes at end of file, so a short or
-                // empty block is caught by its count.
-                bbytes = br.ReadBytes(blockLength);
-                if (blockLength == 0 || bbytes.Length < blockLength)
+                // A short block throws at end of stream; an empty one has no checksum byte.
+                bbytes = BinaryReaderHelper.ReadBytes(br, blockLength);
+                if (blockLength == 0)
                 {
                     throw new ApplicationException("Data block is corrupt");
                 }

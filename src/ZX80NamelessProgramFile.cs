@@ -49,13 +49,7 @@ namespace ZXFileConverter
             byte[] systemBytes = null;
             try
             {
-                // BinaryReader.ReadBytes returns fewer bytes at end of stream rather than
-                // throwing, so a short file is caught by its count.
-                systemBytes = br.ReadBytes(12);
-                if (systemBytes.Length < 12)
-                {
-                    throw new ApplicationException("Program file is too short");
-                }
+                systemBytes = BinaryReaderHelper.ReadBytes(br, 12);
                 programBytes.AddRange(systemBytes);
             }
             catch
@@ -72,11 +66,7 @@ namespace ZXFileConverter
             int programSize = programMemorySize - 16396;
             try
             {
-                byte[] program = br.ReadBytes(programSize);
-                if (program.Length < programSize)
-                {
-                    throw new ApplicationException("Program file is corrupt");
-                }
+                byte[] program = BinaryReaderHelper.ReadBytes(br, programSize);
                 programBytes.AddRange(program);
             }
             catch

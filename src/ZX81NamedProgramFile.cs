@@ -50,11 +50,7 @@ namespace ZXFileConverter
             {
                 // These 13 system bytes start the program image. Bytes 11 and 12 give E_LINE,
                 // which sets how much more to read.
-                systemBytes = br.ReadBytes(13);
-                if (systemBytes.Length < 13)
-                {
-                    throw new ApplicationException("Program file is too short");
-                }
+                systemBytes = BinaryReaderHelper.ReadBytes(br, 13);
                 programBytes.AddRange(systemBytes);
             }
             catch
@@ -70,11 +66,7 @@ namespace ZXFileConverter
             int programSize = programMemorySize - 16406;
             try
             {
-                byte[] program = br.ReadBytes(programSize);
-                if (program.Length < programSize)
-                {
-                    throw new ApplicationException("Program file is corrupt");
-                }
+                byte[] program = BinaryReaderHelper.ReadBytes(br, programSize);
                 programBytes.AddRange(program);
             }
             catch

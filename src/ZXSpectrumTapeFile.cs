@@ -75,10 +75,9 @@ namespace ZXFileConverter
             try
             {
                 blockLength = BinaryReaderHelper.ReadWord(br);
-                // ReadBytes returns fewer bytes than requested at end of stream, and that does not
-                // throw, so a short or empty block is caught by its count.
-                blockBytes = br.ReadBytes(blockLength);
-                if (blockLength == 0 || blockBytes.Length < blockLength)
+                // A short block throws at end of stream; an empty one has no checksum byte.
+                blockBytes = BinaryReaderHelper.ReadBytes(br, blockLength);
+                if (blockLength == 0)
                 {
                     throw new ApplicationException("Data block is corrupt");
                 }
