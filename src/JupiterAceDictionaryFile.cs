@@ -168,11 +168,11 @@ namespace ZXFileConverter
             CheckFileType(jupiterAceFile.Header, dictionaryFile);
 
             //Output
-            using (FileStream inFile = new FileStream(filePath, FileMode.Create))
+            using (FileStream fsOutput = new FileStream(filePath, FileMode.Create))
             {
-                using (BinaryWriter br = new BinaryWriter(inFile))
+                using (BinaryWriter bw = new BinaryWriter(fsOutput))
                 {
-                    OutputBlocks(br, jupiterAceFile);
+                    OutputBlocks(bw, jupiterAceFile);
                 }
             }
         }
@@ -180,23 +180,23 @@ namespace ZXFileConverter
         /// <summary>
         /// Writes the header and data blocks of a file without their flag bytes
         /// </summary>
-        internal static void OutputBlocks(BinaryWriter br, ZXFile jupiterAceFile)
+        internal static void OutputBlocks(BinaryWriter bw, ZXFile jupiterAceFile)
         {
             // Header block
             ushort blockLength = (ushort)(jupiterAceFile.Header.Count - 1);
-            br.Write(blockLength);
+            bw.Write(blockLength);
             byte[] headerBytes = jupiterAceFile.Header.ToArray();
             byte[] headerBytesWithoutIndicator = new byte[(int)blockLength];
             Array.Copy(headerBytes, 1, headerBytesWithoutIndicator, 0, blockLength);
-            br.Write(headerBytesWithoutIndicator);
+            bw.Write(headerBytesWithoutIndicator);
 
             // Data block
             blockLength = (ushort)(jupiterAceFile.Data.Count - 1);
-            br.Write(blockLength);
+            bw.Write(blockLength);
             byte[] dataBytes = jupiterAceFile.Data.ToArray();
             byte[] dataBytesWithoutIndicator = new byte[(int)blockLength];
             Array.Copy(dataBytes, 1, dataBytesWithoutIndicator, 0, (int)blockLength);
-            br.Write(dataBytesWithoutIndicator);
+            bw.Write(dataBytesWithoutIndicator);
         }
     }
 }

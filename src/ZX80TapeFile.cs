@@ -120,23 +120,23 @@ namespace ZXFileConverter
         {
             // Create truncates any existing file, so the signature always starts a fresh output
             // that the Append calls then extend.
-            using (FileStream inFile = new FileStream(filePath, FileMode.Create))
+            using (FileStream fsOutput = new FileStream(filePath, FileMode.Create))
             {
-                using (BinaryWriter br = new BinaryWriter(inFile))
+                using (BinaryWriter bw = new BinaryWriter(fsOutput))
                 {
-                    br.Write((byte)0x45); // E
-                    br.Write((byte)0x4F); // O
-                    br.Write((byte)0x38); // 8
-                    br.Write((byte)0x31); // 1
+                    bw.Write((byte)0x45); // E
+                    bw.Write((byte)0x4F); // O
+                    bw.Write((byte)0x38); // 8
+                    bw.Write((byte)0x31); // 1
                 }
             }
         }
 
         private static void OutputProgramBlock(string filePath, ZXFile ZX80File)
         {
-            using (FileStream inFile = new FileStream(filePath, FileMode.Append))
+            using (FileStream fsOutput = new FileStream(filePath, FileMode.Append))
             {
-                using (BinaryWriter br = new BinaryWriter(inFile))
+                using (BinaryWriter bw = new BinaryWriter(fsOutput))
                 {
                     byte[] nameBytes = new byte[32];
                     byte[] lengthBytes = new byte[16];
@@ -151,18 +151,18 @@ namespace ZXFileConverter
                         lengthBytes[pos] = (byte)ch;
                         pos++;
                     }
-                    br.Write(nameBytes);
-                    br.Write(lengthBytes);
-                    br.Write(ZX80File.Data.ToArray());
+                    bw.Write(nameBytes);
+                    bw.Write(lengthBytes);
+                    bw.Write(ZX80File.Data.ToArray());
                 }
             }
         }
 
         private static void OutputSilenceBlock(string filePath)
         {
-            using (FileStream inFile = new FileStream(filePath, FileMode.Append))
+            using (FileStream fsOutput = new FileStream(filePath, FileMode.Append))
             {
-                using (BinaryWriter br = new BinaryWriter(inFile))
+                using (BinaryWriter bw = new BinaryWriter(fsOutput))
                 {
                     byte[] nameBytes = new byte[32];
                     byte[] lengthBytes = new byte[16];
@@ -182,8 +182,8 @@ namespace ZXFileConverter
                     {
                         lengthBytes[pos] = (byte)silenceLength[pos];
                     }
-                    br.Write(nameBytes);
-                    br.Write(lengthBytes);
+                    bw.Write(nameBytes);
+                    bw.Write(lengthBytes);
                 }
             }
         }

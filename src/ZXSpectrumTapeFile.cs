@@ -153,19 +153,19 @@ namespace ZXFileConverter
         /// </summary>
         private static void OutputBlock(string filePath, ZXFile zxSpectrumFile)
         {
-            using (FileStream inFile = new FileStream(filePath, FileMode.Append))
+            using (FileStream fsOutput = new FileStream(filePath, FileMode.Append))
             {
-                using (BinaryWriter br = new BinaryWriter(inFile))
+                using (BinaryWriter bw = new BinaryWriter(fsOutput))
                 {
                     // Header block
                     ushort blockLength = (ushort)(zxSpectrumFile.Header.Count);
-                    br.Write(blockLength);
-                    br.Write(zxSpectrumFile.Header.ToArray());
+                    bw.Write(blockLength);
+                    bw.Write(zxSpectrumFile.Header.ToArray());
 
                     // Data block
                     blockLength = (ushort)(zxSpectrumFile.Data.Count);
-                    br.Write(blockLength);
-                    br.Write(zxSpectrumFile.Data.ToArray());
+                    bw.Write(blockLength);
+                    bw.Write(zxSpectrumFile.Data.ToArray());
                 }
             }
         }
