@@ -93,12 +93,12 @@ namespace ZXFileConverter
             BinaryReaderHelper.ValidateBytes(br, expectedBytes);
         }
 
-        public static void SaveFile(string filePath, List<ZXFile> ZX80Files)
+        public static void SaveFile(string filePath, List<ZXFile> zx80Files)
         {
             // Validation
             FileValidation.CheckFileExtension(filePath, ".T81");
 
-            if (ZX80Files == null || ZX80Files.Count == 0)
+            if (zx80Files == null || zx80Files.Count == 0)
             {
                 throw new ApplicationException("No ZX80 files available");
             }
@@ -106,10 +106,10 @@ namespace ZXFileConverter
             // Output
             OutputHeaderBlock(filePath);
             // Silence records are written only between programs, never after the last one.
-            for (int ZX80FileIndex = 0; ZX80FileIndex < ZX80Files.Count; ZX80FileIndex++)
+            for (int zx80FileIndex = 0; zx80FileIndex < zx80Files.Count; zx80FileIndex++)
             {
-                OutputProgramBlock(filePath, ZX80Files[ZX80FileIndex]);
-                if (ZX80FileIndex != (ZX80Files.Count - 1))
+                OutputProgramBlock(filePath, zx80Files[zx80FileIndex]);
+                if (zx80FileIndex != (zx80Files.Count - 1))
                 {
                     OutputSilenceBlock(filePath);
                 }
@@ -132,7 +132,7 @@ namespace ZXFileConverter
             }
         }
 
-        private static void OutputProgramBlock(string filePath, ZXFile ZX80File)
+        private static void OutputProgramBlock(string filePath, ZXFile zx80File)
         {
             using (FileStream fsOutput = new FileStream(filePath, FileMode.Append))
             {
@@ -141,7 +141,7 @@ namespace ZXFileConverter
                     byte[] nameBytes = new byte[32];
                     byte[] lengthBytes = new byte[16];
 
-                    int programLength = ZX80File.Data.Count;
+                    int programLength = zx80File.Data.Count;
                     string programLengthStr = programLength.ToString();
                     // The length is written as ASCII digits padded with zeros. A value with more
                     // than 16 digits would overflow the array, but an int has at most 10 digits.
@@ -153,7 +153,7 @@ namespace ZXFileConverter
                     }
                     bw.Write(nameBytes);
                     bw.Write(lengthBytes);
-                    bw.Write(ZX80File.Data.ToArray());
+                    bw.Write(zx80File.Data.ToArray());
                 }
             }
         }
