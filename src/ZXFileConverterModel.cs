@@ -240,18 +240,15 @@ namespace ZXFileConverter
             string ext = Path.GetExtension(filePath).ToUpper();
             List<ZX81File> zx81Files = new List<ZX81File>();
 
-            ZX81File zx81File = null;
             switch (ext)
             {
                 case ".P":
                 case ".81":
-                    zx81File = ZX81NamelessProgramFile.LoadFile(filePath);
-                    zx81Files.Add(zx81File);
+                    zx81Files.Add(ZX81NamelessProgramFile.LoadFile(filePath));
                     break;
 
                 case ".P81":
-                    zx81File = ZX81NamedProgramFile.LoadFile(filePath);
-                    zx81Files.Add(zx81File);
+                    zx81Files.Add(ZX81NamedProgramFile.LoadFile(filePath));
                     break;
 
                 case ".T81":
@@ -267,17 +264,17 @@ namespace ZXFileConverter
             }
 
             List<ZXFile> zxFiles = new List<ZXFile>();
-            foreach (ZX81File zx81File1 in zx81Files)
+            foreach (ZX81File zx81File in zx81Files)
             {
-                zxFiles.Add(zx81File1);
+                zxFiles.Add(zx81File);
 
                 // The surplus-bytes warning is shown only when the user has enabled it. A non-zero
                 // VersionNumber always warns.
-                if (warnIfSurplusBytes_ && zx81File1.NumberOfSurplusBytes != 0)
-                    ui_.DisplaySurplusBytesWarning(zx81File1);
+                if (warnIfSurplusBytes_ && zx81File.NumberOfSurplusBytes != 0)
+                    ui_.DisplaySurplusBytesWarning(zx81File);
 
-                if (zx81File1.VersionNumber != 0)
-                    ui_.DisplayVersionNumberWarning(zx81File1);
+                if (zx81File.VersionNumber != 0)
+                    ui_.DisplayVersionNumberWarning(zx81File);
             }
             return zxFiles;
         }
