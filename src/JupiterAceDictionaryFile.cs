@@ -186,7 +186,7 @@ namespace ZXFileConverter
             ushort blockLength = (ushort)(jupiterAceFile.Header.Count - 1);
             bw.Write(blockLength);
             byte[] headerBytes = jupiterAceFile.Header.ToArray();
-            byte[] headerBytesWithoutIndicator = new byte[(int)blockLength];
+            byte[] headerBytesWithoutIndicator = new byte[blockLength];
             Array.Copy(headerBytes, 1, headerBytesWithoutIndicator, 0, blockLength);
             bw.Write(headerBytesWithoutIndicator);
 
@@ -194,8 +194,8 @@ namespace ZXFileConverter
             blockLength = (ushort)(jupiterAceFile.Data.Count - 1);
             bw.Write(blockLength);
             byte[] dataBytes = jupiterAceFile.Data.ToArray();
-            byte[] dataBytesWithoutIndicator = new byte[(int)blockLength];
-            Array.Copy(dataBytes, 1, dataBytesWithoutIndicator, 0, (int)blockLength);
+            byte[] dataBytesWithoutIndicator = new byte[blockLength];
+            Array.Copy(dataBytes, 1, dataBytesWithoutIndicator, 0, blockLength);
             bw.Write(dataBytesWithoutIndicator);
         }
     }

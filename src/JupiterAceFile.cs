@@ -35,8 +35,8 @@ namespace ZXFileConverter
                 IntPtr fontmem = Marshal.AllocCoTaskMem(fontdata.Length);
                 Marshal.Copy(fontdata, 0, fontmem, fontdata.Length);
                 uint dummy = 0;
-                fonts.AddMemoryFont(fontmem, Properties.Resources.JupiterAceFont.Length);
-                AddFontMemResourceEx(fontmem, (uint)Properties.Resources.JupiterAceFont.Length, IntPtr.Zero, ref dummy);
+                fonts.AddMemoryFont(fontmem, fontdata.Length);
+                AddFontMemResourceEx(fontmem, (uint)fontdata.Length, IntPtr.Zero, ref dummy);
                 return new Font(fonts.Families[0], 6);
             }
         }
@@ -154,10 +154,8 @@ namespace ZXFileConverter
         {
             // Get content type
             byte contentType = Header[1];
-            // Header bytes 12-13 and 14-15 hold little-endian lengths. Both the dictionary and
-            // bytes types report the value at offset 12.
+            // Header bytes 12-13 hold the little-endian length, which both types report.
             ushort dictionaryLength = ExtractWord(Header, 12);
-            ushort bytesLength = ExtractWord(Header, 14);
             switch (contentType)
             {
                 case JupiterAceFile.DICTIONARY_FILE:

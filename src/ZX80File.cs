@@ -36,8 +36,8 @@ namespace ZXFileConverter
                 IntPtr fontmem = Marshal.AllocCoTaskMem(fontdata.Length);
                 Marshal.Copy(fontdata, 0, fontmem, fontdata.Length);
                 uint dummy = 0;
-                fonts.AddMemoryFont(fontmem, Properties.Resources.ZX80Font.Length);
-                AddFontMemResourceEx(fontmem, (uint)Properties.Resources.ZX80Font.Length, IntPtr.Zero, ref dummy);
+                fonts.AddMemoryFont(fontmem, fontdata.Length);
+                AddFontMemResourceEx(fontmem, (uint)fontdata.Length, IntPtr.Zero, ref dummy);
                 return new Font(fonts.Families[0], 6);
             }
         }

@@ -16,7 +16,6 @@ namespace ZXFileConverter
         {
             FileValidation.CheckFileExtension(filePath, ".T81");
             FileValidation.CheckFileExists(filePath);
-            string fullFilePath = Path.GetFullPath(filePath);
 
             List<ZX80File> zx80Files = null;
             // The loop runs while data remains after the signature. Silence records return null

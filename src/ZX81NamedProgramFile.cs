@@ -26,7 +26,7 @@ namespace ZXFileConverter
                     zx81File = new ZX81File();
                     zx81File.Data = programBytes;
                     zx81File.DetermineFileDetails();
-                    zx81File.PCFileName = Path.GetFullPath(filePath); ;
+                    zx81File.PCFileName = Path.GetFullPath(filePath);
                     zx81File.EmbeddedFileNameBytes = fileName;
                     zx81File.NumberOfSurplusBytes = (int)(br.BaseStream.Length - br.BaseStream.Position);
                 }

@@ -16,8 +16,6 @@ namespace ZXFileConverter
         {
             FileValidation.CheckFileExtension(filePath, ".T81");
             FileValidation.CheckFileExists(filePath);
-            // The result of GetFullPath is not used here; it only throws on an invalid path.
-            Path.GetFullPath(filePath);
             List<ZX81File> zx81Files = null;
             using (FileStream fsInput = File.Open(filePath, FileMode.Open, FileAccess.Read))
             {
@@ -81,8 +79,7 @@ namespace ZXFileConverter
                 }
                 else // program file has the file name embedded before the program
                 {
-                    List<byte> fnameBytes = new List<byte>();
-                        fnameBytes = ExtractFileName(programBytes);
+                        List<byte> fnameBytes = ExtractFileName(programBytes);
                         zx81File.EmbeddedFileNameBytes = fnameBytes;
                         // The name bytes are removed, so Data starts with the program image that
                         // follows the name.
