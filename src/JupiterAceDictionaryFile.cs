@@ -121,7 +121,7 @@ namespace ZXFileConverter
             try
             {
                 blockData = new List<byte>();
-                byte prefix = (byte)(headerBlock ? 0xff : 0x00);
+                byte prefix = headerBlock ? JupiterAceFile.HEADER_BLOCK : JupiterAceFile.DATA_BLOCK;
                 blockData.Add(prefix);
                 blockData.AddRange(blockBytes);
             }

@@ -53,7 +53,7 @@ namespace ZXFileConverter
             {
                 // Names are cut to the first 10 characters so they fit the header's 10-byte name
                 // field.
-                int len = Math.Min(10, value.Length);
+                int len = Math.Min(MaxFileNameLength, value.Length);
                 EmbeddedFileNameBytes = JupiterAceInfo.ToJupiterAceBytes(value.Substring(0, len));
                 UpdateFileName(this);
             }
@@ -64,7 +64,7 @@ namespace ZXFileConverter
             get { return JupiterAceInfo.ToASCIIString(EmbeddedFileNameBytes).Trim(); }
             set
             {
-                int len = Math.Min(10, value.Length);
+                int len = Math.Min(MaxFileNameLength, value.Length);
                 EmbeddedFileNameBytes = JupiterAceInfo.ToJupiterAceBytes(value.Substring(0, len));
                 UpdateFileName(this);
             }
@@ -155,27 +155,27 @@ namespace ZXFileConverter
             // Get content type
             byte contentType = Header[1];
             // Header bytes 12-13 hold the little-endian length, which both types report.
-            ushort dictionaryLength = ExtractWord(Header, 12);
+            ushort dataLength = ExtractWord(Header, 12);
             switch (contentType)
             {
                 case JupiterAceFile.DICTIONARY_FILE:
                 {
-                    Type = "Dictionary (Size=" + dictionaryLength.ToString() + ")";
+                    Type = "Dictionary (Size=" + dataLength.ToString() + ")";
                     break;
                 }
                 default:
                 {
-                    Type = "Bytes (Size=" + dictionaryLength.ToString() + ")";
+                    Type = "Bytes (Size=" + dataLength.ToString() + ")";
                     break;
                 }
             }
         }
         /// <summary>
-        /// The header block is 27 bytes long
+        /// The flag byte of a header block, which is 27 bytes long
         /// </summary>
         public const byte HEADER_BLOCK = 0xff;
         /// <summary>
-        /// The data block has no set length
+        /// The flag byte of a data block, which has no set length
         /// </summary>
         public const byte DATA_BLOCK = 0x00;
         /// <summary>
