@@ -89,12 +89,12 @@ namespace ZXFileConverter
         {
             List<byte> blockData = null;
             ushort blockLength = 0;
-            byte[] bbytes = null;
+            byte[] blockBytes = null;
             try
             {
                 blockLength = BinaryReaderHelper.ReadWord(br);
                 // A short block throws at end of stream; an empty one has no checksum byte.
-                bbytes = BinaryReaderHelper.ReadBytes(br, blockLength);
+                blockBytes = BinaryReaderHelper.ReadBytes(br, blockLength);
                 if (blockLength == 0)
                 {
                     throw new ApplicationException("Data block is corrupt");
@@ -104,9 +104,9 @@ namespace ZXFileConverter
             {
                 throw new ApplicationException("Data block is corrupt");
             }
-            byte calcChecksum = CalculateChecksum(bbytes);
+            byte calcChecksum = CalculateChecksum(blockBytes);
             // The last byte of the block is the stored checksum.
-            byte suppChecksum = bbytes[blockLength - 1];
+            byte suppChecksum = blockBytes[blockLength - 1];
             if (calcChecksum != suppChecksum)
             {
                 throw new ApplicationException("Data block is checksum error");
@@ -114,7 +114,7 @@ namespace ZXFileConverter
             try
             {
                 blockData = new List<byte>();
-                blockData.AddRange(bbytes);
+                blockData.AddRange(blockBytes);
             }
             catch
             {

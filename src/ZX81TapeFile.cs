@@ -42,15 +42,15 @@ namespace ZXFileConverter
             ZX81File zx81File = null;
 
             // Read block header data
-            byte[] bbytes = br.ReadBytes(BLOCK_MAX_NAME_LENGTH);   // 32 characters max
-            byte[] lbytes = br.ReadBytes(BLOCK_MAX_LENGTH_LENGTH); // 16 bytes max
+            byte[] nameBytes = br.ReadBytes(BLOCK_MAX_NAME_LENGTH);   // 32 characters max
+            byte[] lengthBytes = br.ReadBytes(BLOCK_MAX_LENGTH_LENGTH); // 16 bytes max
             // Get current block name
             StringBuilder sbname = new StringBuilder();
             // The name ends at the first zero byte, or after 32 bytes if there is none. A short
             // read at end of file throws IndexOutOfRange.
-            for (int bnum = 0; bnum < BLOCK_MAX_NAME_LENGTH && bbytes[bnum] != 0; bnum++)
+            for (int bnum = 0; bnum < BLOCK_MAX_NAME_LENGTH && nameBytes[bnum] != 0; bnum++)
             {
-                sbname.Append((char)bbytes[bnum]);
+                sbname.Append((char)nameBytes[bnum]);
             }
             string blockname = sbname.ToString();
             // A silence block has a length field but no data is read for it, so reading continues
@@ -59,9 +59,9 @@ namespace ZXFileConverter
             {
                 // Get current block length
                 StringBuilder sblength = new StringBuilder();
-                for (int bnum = 0; bnum < BLOCK_MAX_LENGTH_LENGTH && lbytes[bnum] != 0; bnum++)
+                for (int bnum = 0; bnum < BLOCK_MAX_LENGTH_LENGTH && lengthBytes[bnum] != 0; bnum++)
                 {
-                    sblength.Append((char)lbytes[bnum]);
+                    sblength.Append((char)lengthBytes[bnum]);
                 }
                 // The length is stored as decimal text. For example, the bytes for '1','2','3'
                 // followed by zeros give 123. Non-digit text makes Convert throw FormatException.
